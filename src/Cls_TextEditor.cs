@@ -509,10 +509,10 @@ namespace RallaVel.iQBNet.Common
                             }
 
                             // The answer block starts at the line start found before the first
-                            // label and ends one character before the last label hit. It is copied
-                            // into the answer editor so labels can be searched in isolation.
+                            // label and runs to the end bound after the last label hit. It is
+                            // copied into the answer editor so labels can be searched in isolation.
                             _txContentOneQuestion.SelStart = getPositionEndContentOneQuestion(_txContentOneQuestion.CtlText, posAnswerChar[0]);
-                            _txContentOneQuestion.SelLength = posAnswerChar[posAnswerChar.Length - 1] - (_txContentOneQuestion.SelStart + 1);
+                            _txContentOneQuestion.SelLength = posAnswerChar[posAnswerChar.Length - 1] - _txContentOneQuestion.SelStart;
 
                             myList = _txContentOneQuestion.SaveToMemoryBuffer(myList, BufferTypeRtf, true).ToString();
 
@@ -539,7 +539,7 @@ namespace RallaVel.iQBNet.Common
                             }
                             else
                             {
-                                int pos1 = Find_CharDistinTypeQuestion(_txContentOneQuestion, cls_iQBBankGlobal.g_Session.OptionProperties.TextEditorChar.StartContentChar, 0) + cls_iQBBankGlobal.g_Session.OptionProperties.TextEditorChar.StartContentChar.Trim().Length;
+                                int pos1 = Find_CharDistinTypeQuestion(_txContentOneQuestion, cls_iQBBankGlobal.g_Session.OptionProperties.TextEditorChar.StartContentChar, 0);
                                 _txContentOneQuestion.SelStart = pos1 + cls_iQBBankGlobal.g_Session.OptionProperties.TextEditorChar.StartContentChar.Trim().Length;
                             }
 
@@ -1426,7 +1426,7 @@ namespace RallaVel.iQBNet.Common
                                 }
 
                                 _txContentOneQuestion.SelStart = getPositionEndContentOneQuestion(_txContentOneQuestion.CtlText, posAnswerChar[0]);
-                                _txContentOneQuestion.SelLength = posAnswerChar[posAnswerChar.Length - 1] - (_txContentOneQuestion.SelStart + 1);
+                                _txContentOneQuestion.SelLength = posAnswerChar[posAnswerChar.Length - 1] - _txContentOneQuestion.SelStart;
 
                                 myList = _txContentOneQuestion.SaveToMemoryBuffer(myList, BufferTypeRtf, true).ToString();
 
@@ -2014,7 +2014,7 @@ namespace RallaVel.iQBNet.Common
                             // The fill-in answer block starts at the first label itself, not at
                             // the line start before it.
                             _txContentOneQuestion.SelStart = posAnswerChar[0];
-                            _txContentOneQuestion.SelLength = posAnswerChar[posAnswerChar.Length - 1] - (_txContentOneQuestion.SelStart + 1);
+                            _txContentOneQuestion.SelLength = posAnswerChar[posAnswerChar.Length - 1] - _txContentOneQuestion.SelStart;
 
                             myList = _txContentOneQuestion.SaveToMemoryBuffer(myList, BufferTypeRtf, true).ToString();
 
@@ -2526,7 +2526,7 @@ namespace RallaVel.iQBNet.Common
                             }
 
                             _txContentOneQuestion.SelStart = posAnswerChar[0];
-                            _txContentOneQuestion.SelLength = posAnswerChar[posAnswerChar.Length - 1] - (_txContentOneQuestion.SelStart + 1);
+                            _txContentOneQuestion.SelLength = posAnswerChar[posAnswerChar.Length - 1] - _txContentOneQuestion.SelStart;
                             myList = _txContentOneQuestion.SaveToMemoryBuffer(myList, BufferTypeRtf, true).ToString();
 
                             _txContentOneAnswer.ResetContents();
