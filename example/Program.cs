@@ -16,6 +16,11 @@ static class Program
     static int Main(string[] args)
     {
         Console.OutputEncoding = new UTF8Encoding(false);
+        if (args.Length == 0)
+        {
+            Console.WriteLine("Usage: Example.exe FILE [--preview|--print]");
+            return 2;
+        }
         string path = Path.GetFullPath(args[0]);
         string data = File.ReadAllText(path);
         AxTXTextControl source = new AxTXTextControl();
