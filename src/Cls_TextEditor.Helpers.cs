@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using AxTx4oleLib;
 
@@ -105,11 +106,7 @@ namespace RallaVel.iQBNet.Common
         /// </summary>
         private static string checkPathMediaFile(string fileName, string folderWordFile, string folderDB, string[] paths)
         {
-            string[] folders = new string[paths.Length + 2];
-            folders[0] = folderWordFile;
-            folders[1] = folderDB;
-            paths.CopyTo(folders, 2);
-            foreach (string folder in folders)
+            foreach (string folder in new[] { folderWordFile, folderDB }.Concat(paths))
             {
                 if (!string.IsNullOrEmpty(folder) && File.Exists(Path.Combine(folder, fileName)))
                     return Path.Combine(folder, fileName);
