@@ -50,8 +50,8 @@ public class PrintTests
 
         int unused;
         string text = Run("pdftotext", "\"" + pdf + "\" -", out unused);
-        Assert.Contains("FIRSTWORD", text);
-        Assert.Contains("LASTWORD", text);
+        // Every word is on the pages: none is lost past a margin or at a page break.
+        Assert.Equal(Regex.Replace(tx.CtlText, @"\s+", " "), Regex.Replace(text, @"\s+", " ").Trim());
         Assert.True(int.Parse(Regex.Match(info, @"Pages:\s+(\d+)").Groups[1].Value) >= 2, info);
     }
 }
