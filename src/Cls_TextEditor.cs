@@ -1237,6 +1237,8 @@ namespace RallaVel.iQBNet.Common
                                 _txContentOneQuestion.LoadFromMemory(myList, BufferTypeRtf, false);
 
                                 myList = "";
+                                posConstant = new int[2];
+                                startPosQues = 0;
 
                                 _txContentOneQuestion.SelStart = 0;
                                 posConstant[0] = _txContentOneQuestion.Find(Convert.ToChar("\n").ToString(), posConstant[0], FindFlags);
@@ -2850,7 +2852,7 @@ namespace RallaVel.iQBNet.Common
                                         _txContentOneQuestion.ResetContents();
                                         _txContentOneQuestion.LoadFromMemory(Cls_ReadWriteTestFile._tblTestQuestion[i].Pvalue4, BufferTypeRtf, false);
 
-                                        if (_txContentOneQuestion.CtlText == "")
+                                        if (_txContentOneQuestion.CtlText.Trim() == "")
                                         {
                                             LogErr = "Câu hỏi thứ " + Convert.ToString(i + 1) + " không có phương án trả lời " + Convert.ToString(j + 1);
                                             Cls_ReadWriteTestFile._tblTestQuestion = new Cls_tblTempQuestion[0];
@@ -3044,10 +3046,7 @@ namespace RallaVel.iQBNet.Common
                             }
 
                             int pos = Find_CharDistinTypeQuestion(_txContentOneQuestion, cls_iQBBankGlobal.g_Session.OptionProperties.TextEditorChar.TLQuesContentChar.Trim(), 0);
-                            // Uses the untrimmed marker length here, unlike the trimmed lengths
-                            // used elsewhere. Surrounding spaces in the setting therefore shift
-                            // the start.
-                            _txContentOneQuestion.SelStart = pos + cls_iQBBankGlobal.g_Session.OptionProperties.TextEditorChar.TLQuesContentChar.Length;
+                            _txContentOneQuestion.SelStart = pos + cls_iQBBankGlobal.g_Session.OptionProperties.TextEditorChar.TLQuesContentChar.Trim().Length;
 
                             if (Media != 0)
                             {
@@ -3204,7 +3203,7 @@ namespace RallaVel.iQBNet.Common
                                 return false;
                             }
                         }
-                        else if (cls_iQBBankGlobal.g_Session.OptionProperties.QuesType == cls_iQBBankGlobal.QuestionType.LONG_QUESTION)
+                        else
                         {
                             // Long essay: the parent record holds the stem. Each following
                             // sub-question section becomes an essay record with its own model
@@ -3375,6 +3374,8 @@ namespace RallaVel.iQBNet.Common
                                 _txContentOneQuestion.LoadFromMemory(myList, BufferTypeRtf, false);
 
                                 myList = "";
+                                posConstant = new int[2];
+                                startPosQues = 0;
 
                                 _txContentOneQuestion.SelStart = 0;
                                 posConstant[0] = _txContentOneQuestion.Find(Convert.ToChar("\n").ToString(), posConstant[0], FindFlags);

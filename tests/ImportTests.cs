@@ -111,6 +111,7 @@ public class ImportTests
     [InlineData("[Q] (DK) The capital of France is <1>.\nA. Paris\nB. Rome", "chưa có vị trí trống: <2>")]
     [InlineData("[Q] (TN) (IMG: missing.png) Where is it?\nA. Here\n*B. There", "File Media \"missing.png\" không đúng.")]
     [InlineData("[Q] (LONG) (TN) Read this.\n[Q] (SUB) Which?\nA. 3\n*B. 4", "số lượng câu hỏi phụ chưa đủ.")]
+    [InlineData("[Q] (SUB) (TL) Why?\n(DA) Because.\n[Q] (TL) How?\n(DA) So.", "số lượng câu hỏi phụ chưa đủ.")]
     public void BrokenRule_FailsWithItsReasonAndNoRecords(string document, string reason)
     {
         Assert.False(Import(document));
