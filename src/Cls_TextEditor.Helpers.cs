@@ -53,7 +53,7 @@ namespace RallaVel.iQBNet.Common
             positions = new int[0];
             if (string.IsNullOrEmpty(text))
                 return false;
-            for (int pos = tx.Find(text, 0, 16); pos >= 0; pos = tx.Find(text, pos + text.Length, 16))
+            for (int pos = Find_CharDistinTypeQuestion(tx, text, 0); pos >= 0; pos = Find_CharDistinTypeQuestion(tx, text, pos + text.Length))
             {
                 Array.Resize(ref positions, positions.Length + 1);
                 positions[positions.Length - 1] = pos;
