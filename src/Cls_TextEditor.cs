@@ -111,9 +111,9 @@ namespace RallaVel.iQBNet.Common
                     // Finds the first line feed (char 10) and the first vertical tab (char 11).
                     // The earlier of the two ends the first line, and type markers only count when
                     // they sit on that first line.
-                    posConstant[0] = _txContentOneQuestion.Find(Convert.ToChar(10).ToString(), posConstant[0], FindFlags);
+                    posConstant[0] = _txContentOneQuestion.Find("\n", posConstant[0], FindFlags);
                     _txContentOneQuestion.SelStart = 0;
-                    posConstant[1] = _txContentOneQuestion.Find(Convert.ToChar(11).ToString(), posConstant[1], FindFlags);
+                    posConstant[1] = _txContentOneQuestion.Find("\v", posConstant[1], FindFlags);
 
                     // startPosQues becomes the earlier of the two breaks that are found at a
                     // position above 0. If neither is found, it stays 0 and no marker can count as
@@ -560,8 +560,8 @@ namespace RallaVel.iQBNet.Common
                             if (cls_iQBBankGlobal.g_Session.OptionProperties.AutoClearFisrtLine)
                             {
                                 int nPos1 = 0, nPos2 = 0;
-                                nPos1 = _txContentOneQuestion.Find(Convert.ToChar("\n").ToString(), nPos1, FindFlags);
-                                nPos2 = _txContentOneQuestion.Find(Convert.ToChar("\v").ToString(), nPos2, FindFlags);
+                                nPos1 = _txContentOneQuestion.Find("\n", nPos1, FindFlags);
+                                nPos2 = _txContentOneQuestion.Find("\v", nPos2, FindFlags);
                                 if (nPos2 != -1 && nPos2 != -2 && nPos1 > nPos2)
                                     nPos1 = nPos2;
 
@@ -596,7 +596,7 @@ namespace RallaVel.iQBNet.Common
                             // occurrence of each label is recorded.
                             for (int j = 0; j < _AnswerChar.Length; j++)
                             {
-                                if (!CountContent(_txContentOneAnswer, _AnswerChar[j].ToString(), ref posAnswerChar))
+                                if (!CountContent(_txContentOneAnswer, _AnswerChar[j], ref posAnswerChar))
                                 {
                                     LogErr = "Lỗi trong khi tìm phương án trả lời thứ " + Convert.ToString(j + 1);
                                     Cls_ReadWriteTestFile._tblTestQuestion = new Cls_tblTempQuestion[0];
@@ -650,7 +650,7 @@ namespace RallaVel.iQBNet.Common
                                                     if (bOk == true)
                                                     {
                                                         _isTrueAnswer[j] = true;
-                                                        strCorrectAnswer += _AnswerChar[j].ToString();
+                                                        strCorrectAnswer += _AnswerChar[j];
                                                         break;
                                                     }
                                                 }
@@ -1067,8 +1067,8 @@ namespace RallaVel.iQBNet.Common
                             if (cls_iQBBankGlobal.g_Session.OptionProperties.AutoClearFisrtLine)
                             {
                                 int nPos1 = 0, nPos2 = 0;
-                                nPos1 = _txContentOneQuestion.Find(Convert.ToChar("\n").ToString(), nPos1, FindFlags);
-                                nPos2 = _txContentOneQuestion.Find(Convert.ToChar("\v").ToString(), nPos2, FindFlags);
+                                nPos1 = _txContentOneQuestion.Find("\n", nPos1, FindFlags);
+                                nPos2 = _txContentOneQuestion.Find("\v", nPos2, FindFlags);
                                 if (nPos2 != -1 && nPos2 != -2 && nPos1 > nPos2)
                                     nPos1 = nPos2;
 
@@ -1241,9 +1241,9 @@ namespace RallaVel.iQBNet.Common
                                 startPosQues = 0;
 
                                 _txContentOneQuestion.SelStart = 0;
-                                posConstant[0] = _txContentOneQuestion.Find(Convert.ToChar("\n").ToString(), posConstant[0], FindFlags);
+                                posConstant[0] = _txContentOneQuestion.Find("\n", posConstant[0], FindFlags);
                                 _txContentOneQuestion.SelStart = 0;
-                                posConstant[1] = _txContentOneQuestion.Find(Convert.ToChar("\v").ToString(), posConstant[1], FindFlags);
+                                posConstant[1] = _txContentOneQuestion.Find("\v", posConstant[1], FindFlags);
 
                                 if (posConstant[0] > 0)
                                 {
@@ -1464,8 +1464,8 @@ namespace RallaVel.iQBNet.Common
                                 if (cls_iQBBankGlobal.g_Session.OptionProperties.AutoClearFisrtLine)
                                 {
                                     int nPos1 = 0, nPos2 = 0;
-                                    nPos1 = _txContentOneQuestion.Find(Convert.ToChar("\n").ToString(), nPos1, FindFlags);
-                                    nPos2 = _txContentOneQuestion.Find(Convert.ToChar("\v").ToString(), nPos2, FindFlags);
+                                    nPos1 = _txContentOneQuestion.Find("\n", nPos1, FindFlags);
+                                    nPos2 = _txContentOneQuestion.Find("\v", nPos2, FindFlags);
                                     if (nPos2 != -1 && nPos2 != -2 && nPos1 > nPos2)
                                         nPos1 = nPos2;
 
@@ -1483,7 +1483,7 @@ namespace RallaVel.iQBNet.Common
 
                                 for (int j = 0; j < _AnswerChar.Length; j++)
                                 {
-                                    if (!CountContent(_txContentOneAnswer, _AnswerChar[j].ToString(), ref posAnswerChar))
+                                    if (!CountContent(_txContentOneAnswer, _AnswerChar[j], ref posAnswerChar))
                                     {
                                         LogErr = "LỗiP trong khi tìm phương án trả lời thứ " + Convert.ToString(j + 1);
                                         Cls_ReadWriteTestFile._tblTestQuestion = new Cls_tblTempQuestion[0];
@@ -1526,7 +1526,7 @@ namespace RallaVel.iQBNet.Common
                                                         if (bOk == true)
                                                         {
                                                             _isTrueAnswer[j] = true;
-                                                            strCorrectAnswer += _AnswerChar[j].ToString();
+                                                            strCorrectAnswer += _AnswerChar[j];
                                                             break;
                                                         }
                                                     }
@@ -2043,8 +2043,8 @@ namespace RallaVel.iQBNet.Common
                             if (cls_iQBBankGlobal.g_Session.OptionProperties.AutoClearFisrtLine)
                             {
                                 int nPos1 = 0, nPos2 = 0;
-                                nPos1 = _txContentOneQuestion.Find(Convert.ToChar("\n").ToString(), nPos1, FindFlags);
-                                nPos2 = _txContentOneQuestion.Find(Convert.ToChar("\v").ToString(), nPos2, FindFlags);
+                                nPos1 = _txContentOneQuestion.Find("\n", nPos1, FindFlags);
+                                nPos2 = _txContentOneQuestion.Find("\v", nPos2, FindFlags);
                                 if (nPos2 != -1 && nPos2 != -2 && nPos1 > nPos2)
                                     nPos1 = nPos2;
 
@@ -2071,7 +2071,7 @@ namespace RallaVel.iQBNet.Common
                             // or fixed markers. Each answer fills the blank with the same number.
                             for (int j = 0; j < _AnswerChar.Length; j++)
                             {
-                                if (!CountContent(_txContentOneAnswer, _AnswerChar[j].ToString(), ref posAnswerChar))
+                                if (!CountContent(_txContentOneAnswer, _AnswerChar[j], ref posAnswerChar))
                                 {
                                     LogErr = "Lỗi trong khi tìm phương án trả lời thứ " + Convert.ToString(j + 1);
                                     Cls_ReadWriteTestFile._tblTestQuestion = new Cls_tblTempQuestion[0];
@@ -2137,7 +2137,7 @@ namespace RallaVel.iQBNet.Common
                                         // need <1>, <2> and <3>.
                                         for (int ggg = 1; ggg <= posRealAnswerChar.Length - 1; ggg++)
                                         {
-                                            strLogError = "<" + ggg.ToString() + ">";
+                                            strLogError = "<" + ggg + ">";
                                             int pos00 = _txContentOneQuestion.Find(strLogError, 0, FindFlags);
                                             if (pos00 < 0)
                                             {
@@ -2554,8 +2554,8 @@ namespace RallaVel.iQBNet.Common
                             if (cls_iQBBankGlobal.g_Session.OptionProperties.AutoClearFisrtLine)
                             {
                                 int nPos1 = 0, nPos2 = 0;
-                                nPos1 = _txContentOneQuestion.Find(Convert.ToChar("\n").ToString(), nPos1, FindFlags);
-                                nPos2 = _txContentOneQuestion.Find(Convert.ToChar("\v").ToString(), nPos2, FindFlags);
+                                nPos1 = _txContentOneQuestion.Find("\n", nPos1, FindFlags);
+                                nPos2 = _txContentOneQuestion.Find("\v", nPos2, FindFlags);
                                 if (nPos2 != -1 && nPos2 != -2 && nPos1 > nPos2)
                                     nPos1 = nPos2;
 
@@ -2586,7 +2586,7 @@ namespace RallaVel.iQBNet.Common
 
                             for (int j = 0; j < _AnswerChar.Length; j++)
                             {
-                                if (!CountContent(_txContentOneAnswer, _AnswerChar[j].ToString(), ref posAnswerChar))
+                                if (!CountContent(_txContentOneAnswer, _AnswerChar[j], ref posAnswerChar))
                                 {
                                     LogErr = "Lỗi trong khi tìm phương án trả lời thứ " + Convert.ToString(j + 1);
                                     Cls_ReadWriteTestFile._tblTestQuestion = new Cls_tblTempQuestion[0];
@@ -3059,8 +3059,8 @@ namespace RallaVel.iQBNet.Common
                             if (cls_iQBBankGlobal.g_Session.OptionProperties.AutoClearFisrtLine)
                             {
                                 int nPos1 = 0, nPos2 = 0;
-                                nPos1 = _txContentOneQuestion.Find(Convert.ToChar("\n").ToString(), nPos1, FindFlags);
-                                nPos2 = _txContentOneQuestion.Find(Convert.ToChar("\v").ToString(), nPos2, FindFlags);
+                                nPos1 = _txContentOneQuestion.Find("\n", nPos1, FindFlags);
+                                nPos2 = _txContentOneQuestion.Find("\v", nPos2, FindFlags);
                                 if (nPos2 != -1 && nPos2 != -2 && nPos1 > nPos2)
                                     nPos1 = nPos2;
 
@@ -3212,8 +3212,8 @@ namespace RallaVel.iQBNet.Common
                             if (cls_iQBBankGlobal.g_Session.OptionProperties.AutoClearFisrtLine)
                             {
                                 int nPos1 = 0, nPos2 = 0;
-                                nPos1 = _txContentOneQuestion.Find(Convert.ToChar("\n").ToString(), nPos1, FindFlags);
-                                nPos2 = _txContentOneQuestion.Find(Convert.ToChar("\v").ToString(), nPos2, FindFlags);
+                                nPos1 = _txContentOneQuestion.Find("\n", nPos1, FindFlags);
+                                nPos2 = _txContentOneQuestion.Find("\v", nPos2, FindFlags);
                                 if (nPos2 != -1 && nPos2 != -2 && nPos1 > nPos2)
                                     nPos1 = nPos2;
 
@@ -3378,9 +3378,9 @@ namespace RallaVel.iQBNet.Common
                                 startPosQues = 0;
 
                                 _txContentOneQuestion.SelStart = 0;
-                                posConstant[0] = _txContentOneQuestion.Find(Convert.ToChar("\n").ToString(), posConstant[0], FindFlags);
+                                posConstant[0] = _txContentOneQuestion.Find("\n", posConstant[0], FindFlags);
                                 _txContentOneQuestion.SelStart = 0;
-                                posConstant[1] = _txContentOneQuestion.Find(Convert.ToChar("\v").ToString(), posConstant[1], FindFlags);
+                                posConstant[1] = _txContentOneQuestion.Find("\v", posConstant[1], FindFlags);
 
                                 if (posConstant[0] > 0)
                                 {
@@ -3435,8 +3435,8 @@ namespace RallaVel.iQBNet.Common
                                 if (cls_iQBBankGlobal.g_Session.OptionProperties.AutoClearFisrtLine)
                                 {
                                     int nPos1 = 0, nPos2 = 0;
-                                    nPos1 = _txContentOneQuestion.Find(Convert.ToChar("\n").ToString(), nPos1, FindFlags);
-                                    nPos2 = _txContentOneQuestion.Find(Convert.ToChar("\v").ToString(), nPos2, FindFlags);
+                                    nPos1 = _txContentOneQuestion.Find("\n", nPos1, FindFlags);
+                                    nPos2 = _txContentOneQuestion.Find("\v", nPos2, FindFlags);
                                     if (nPos2 != -1 && nPos2 != -2 && nPos1 > nPos2)
                                         nPos1 = nPos2;
 
