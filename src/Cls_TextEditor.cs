@@ -567,7 +567,7 @@ namespace RallaVel.iQBNet.Common
 
                                 if (nPos1 != -1 && nPos1 != -2)
                                 {
-                                    _txContentOneQuestion.SelStart = (nPos1 = nPos1 + 1);
+                                    _txContentOneQuestion.SelStart = nPos1 + 1;
                                     _txContentOneQuestion.SelLength = getPositionEndContentOneQuestion(_txContentOneQuestion.CtlText, posAnswerChar[0]) - _txContentOneQuestion.SelStart;
 
                                     // A zero or negative length means the first line break lies at
@@ -1076,7 +1076,7 @@ namespace RallaVel.iQBNet.Common
                                 {
                                     // With first-line clearing, the stem runs from just after the
                                     // first line break to the end of the section.
-                                    _txContentOneQuestion.SelStart = (nPos1 = nPos1 + 1);
+                                    _txContentOneQuestion.SelStart = nPos1 + 1;
                                     _txContentOneQuestion.SelLength = _txContentOneQuestion.CtlText.Length - _txContentOneQuestion.SelStart;
                                     if (_txContentOneQuestion.SelLength <= 0)
                                     {
@@ -2050,7 +2050,7 @@ namespace RallaVel.iQBNet.Common
 
                                 if (nPos1 != -1 && nPos1 != -2)
                                 {
-                                    _txContentOneQuestion.SelStart = (nPos1 = nPos1 + 1);
+                                    _txContentOneQuestion.SelStart = nPos1 + 1;
                                     _txContentOneQuestion.SelLength = getPositionEndContentOneQuestion(_txContentOneQuestion.CtlText, posAnswerChar[0]) - _txContentOneQuestion.SelStart;
 
                                     if (_txContentOneQuestion.SelLength <= 0)
@@ -2561,7 +2561,7 @@ namespace RallaVel.iQBNet.Common
 
                                 if (nPos1 != -1 && nPos1 != -2)
                                 {
-                                    _txContentOneQuestion.SelStart = (nPos1 = nPos1 + 1);
+                                    _txContentOneQuestion.SelStart = nPos1 + 1;
                                     _txContentOneQuestion.SelLength = getPositionEndContentOneQuestion(_txContentOneQuestion.CtlText, posAnswerChar[0]) - _txContentOneQuestion.SelStart;
 
                                     if (_txContentOneQuestion.SelLength <= 0)
@@ -3066,7 +3066,7 @@ namespace RallaVel.iQBNet.Common
 
                                 if (nPos1 != -1 && nPos1 != -2)
                                 {
-                                    _txContentOneQuestion.SelStart = (nPos1 = nPos1 + 1);
+                                    _txContentOneQuestion.SelStart = nPos1 + 1;
                                     _txContentOneQuestion.SelLength = getPositionEndContentOneQuestion(_txContentOneQuestion.CtlText, posAnswerChar[0]) - _txContentOneQuestion.SelStart;
 
                                     if (_txContentOneQuestion.SelLength <= 0)
@@ -3219,7 +3219,7 @@ namespace RallaVel.iQBNet.Common
 
                                 if (nPos1 != -1 && nPos1 != -2)
                                 {
-                                    _txContentOneQuestion.SelStart = (nPos1 = nPos1 + 1);
+                                    _txContentOneQuestion.SelStart = nPos1 + 1;
                                     _txContentOneQuestion.SelLength = _txContentOneQuestion.CtlText.Length - _txContentOneQuestion.SelStart;
                                     if (_txContentOneQuestion.SelLength <= 0)
                                     {
