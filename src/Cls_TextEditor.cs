@@ -829,13 +829,12 @@ namespace RallaVel.iQBNet.Common
                                         // were consumed, the previous main question's slots come
                                         // before index i.
                                         Array.Resize(ref Cls_ReadWriteTestFile._tblTestQuestion, i + 1);
-                                        Random rand = new Random();
 
                                         Cls_ReadWriteTestFile._tblTestQuestion[i] = new Cls_tblTempQuestion();
                                         // QID is (i+1) times a random value from 0 to 199, plus 1.
                                         // For i = 2 and a draw of 50, that gives 151. The range is
                                         // 1 to (i+1)·199+1. QName uses this QID, not the position.
-                                        Cls_ReadWriteTestFile._tblTestQuestion[i].QID = (i + 1) * rand.Next(200) + 1;
+                                        Cls_ReadWriteTestFile._tblTestQuestion[i].QID = (i + 1) * new Random().Next(200) + 1;
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].QName = "Câu " + Convert.ToString(Cls_ReadWriteTestFile._tblTestQuestion[i].QID);
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].Complexity = 1;
 
@@ -1130,10 +1129,9 @@ namespace RallaVel.iQBNet.Common
                             // are blanked and all FixApos flags set true, because the answers
                             // belong to the sub-questions.
                             Array.Resize(ref Cls_ReadWriteTestFile._tblTestQuestion, i + 1);
-                            Random rand2 = new Random();
 
                             Cls_ReadWriteTestFile._tblTestQuestion[i] = new Cls_tblTempQuestion();
-                            Cls_ReadWriteTestFile._tblTestQuestion[i].QID = (i + 1) * rand2.Next(200) + 1;
+                            Cls_ReadWriteTestFile._tblTestQuestion[i].QID = (i + 1) * new Random().Next(200) + 1;
                             Cls_ReadWriteTestFile._tblTestQuestion[i].QName = "Câu " + Convert.ToString(Cls_ReadWriteTestFile._tblTestQuestion[i].QID);
                             Cls_ReadWriteTestFile._tblTestQuestion[i].Complexity = 2;
                             Cls_ReadWriteTestFile._tblTestQuestion[i].ContentType = 1;
@@ -1667,10 +1665,9 @@ namespace RallaVel.iQBNet.Common
                                             // uses the position nIndex+1, converted to the user's
                                             // font charset, instead of the QID.
                                             Array.Resize(ref Cls_ReadWriteTestFile._tblTestQuestion, nIndex + 1);
-                                            Random rand3 = new Random();
 
                                             Cls_ReadWriteTestFile._tblTestQuestion[nIndex] = new Cls_tblTempQuestion();
-                                            Cls_ReadWriteTestFile._tblTestQuestion[nIndex].QID = (nIndex + 1) * rand3.Next(200) + 1;
+                                            Cls_ReadWriteTestFile._tblTestQuestion[nIndex].QID = (nIndex + 1) * new Random().Next(200) + 1;
                                             Cls_ReadWriteTestFile._tblTestQuestion[nIndex].QName = Cls_PublicFunction.convertString("Câu ", Cls_Font.TABLECODE.UniCode, cls_iQBBankGlobal.g_Session.UserFont.CharSet) + Convert.ToString(nIndex + 1);
                                             Cls_ReadWriteTestFile._tblTestQuestion[nIndex].ContentType = 1;
                                             Cls_ReadWriteTestFile._tblTestQuestion[nIndex].MCType = 2;
@@ -2217,10 +2214,9 @@ namespace RallaVel.iQBNet.Common
                                         }
 
                                         Array.Resize(ref Cls_ReadWriteTestFile._tblTestQuestion, i + 1);
-                                        Random rand4 = new Random();
 
                                         Cls_ReadWriteTestFile._tblTestQuestion[i] = new Cls_tblTempQuestion();
-                                        Cls_ReadWriteTestFile._tblTestQuestion[i].QID = (i + 1) * rand4.Next(200) + 1;
+                                        Cls_ReadWriteTestFile._tblTestQuestion[i].QID = (i + 1) * new Random().Next(200) + 1;
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].QName = "Câu " + Convert.ToString(i + 1);
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].Complexity = 1;
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].ContentType = 3;
@@ -2683,10 +2679,9 @@ namespace RallaVel.iQBNet.Common
                                         }
 
                                         Array.Resize(ref Cls_ReadWriteTestFile._tblTestQuestion, i + 1);
-                                        Random rand5 = new Random();
 
                                         Cls_ReadWriteTestFile._tblTestQuestion[i] = new Cls_tblTempQuestion();
-                                        Cls_ReadWriteTestFile._tblTestQuestion[i].QID = (i + 1) * rand5.Next(200) + 1;
+                                        Cls_ReadWriteTestFile._tblTestQuestion[i].QID = (i + 1) * new Random().Next(200) + 1;
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].QName = "Câu " + Convert.ToString(Cls_ReadWriteTestFile._tblTestQuestion[i].QID);
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].Complexity = 1;
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].ContentType = 4;
@@ -3095,10 +3090,9 @@ namespace RallaVel.iQBNet.Common
                             }
 
                             Array.Resize(ref Cls_ReadWriteTestFile._tblTestQuestion, i + 1);
-                            Random rand6 = new Random();
 
                             Cls_ReadWriteTestFile._tblTestQuestion[i] = new Cls_tblTempQuestion();
-                            Cls_ReadWriteTestFile._tblTestQuestion[i].QID = (i + 1) * rand6.Next(200) + 1;
+                            Cls_ReadWriteTestFile._tblTestQuestion[i].QID = (i + 1) * new Random().Next(200) + 1;
                             Cls_ReadWriteTestFile._tblTestQuestion[i].QName = "Câu " + Convert.ToString(Cls_ReadWriteTestFile._tblTestQuestion[i].QID);
                             Cls_ReadWriteTestFile._tblTestQuestion[i].Complexity = 1;
                             Cls_ReadWriteTestFile._tblTestQuestion[i].CorrectPos = "";
@@ -3261,10 +3255,9 @@ namespace RallaVel.iQBNet.Common
                             }
 
                             Array.Resize(ref Cls_ReadWriteTestFile._tblTestQuestion, i + 1);
-                            Random rand7 = new Random();
 
                             Cls_ReadWriteTestFile._tblTestQuestion[i] = new Cls_tblTempQuestion();
-                            Cls_ReadWriteTestFile._tblTestQuestion[i].QID = (i + 1) * rand7.Next(200) + 1;
+                            Cls_ReadWriteTestFile._tblTestQuestion[i].QID = (i + 1) * new Random().Next(200) + 1;
                             Cls_ReadWriteTestFile._tblTestQuestion[i].QName = "Câu " + Convert.ToString(Cls_ReadWriteTestFile._tblTestQuestion[i].QID);
                             Cls_ReadWriteTestFile._tblTestQuestion[i].Complexity = 2;
                             Cls_ReadWriteTestFile._tblTestQuestion[i].CorrectPos = "";
