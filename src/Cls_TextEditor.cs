@@ -39,7 +39,7 @@ namespace RallaVel.iQBNet.Common
                 int nTrue = 0, nFix = 0, nPhu = 0;
                 string strCorrectAnswer = "";
                 bool nNotChar = true;
-                string strContent = "", txtPathMediaFile = "", txLogError = ""; int startObjPos = -1; int MediaFileFound = 0;
+                string strContent = "", txtPathMediaFile = "", txtUnnumberedBlank = ""; int startObjPos = -1; int MediaFileFound = 0;
                 int Media = 0; string txtMediaFileName = ""; int mediaFoundPositionQues = 0;
 
                 // The media folder is a sibling of the configured media path, named after that
@@ -1979,12 +1979,12 @@ namespace RallaVel.iQBNet.Common
                                 Cls_ReadWriteTestFile._tblTestQuestion = new Cls_tblTempQuestion[0];
                                 return false;
                             }
-                            string strLogError = "";
+                            string strBlankChar = "";
 
                             // The literal "<...>" is refused in fill-in content. Blanks must be
                             // numbered as <1>, <2> and so on.
-                            txLogError = "<...>";
-                            int pos1 = _txContentOneQuestion.Find(txLogError, 0, FindFlags);
+                            txtUnnumberedBlank = "<...>";
+                            int pos1 = _txContentOneQuestion.Find(txtUnnumberedBlank, 0, FindFlags);
                             if (pos1 >= 0)
                             {
                                 LogErr = "Nội dung câu hỏi thứ " + Convert.ToString(i + 1) + " sai định dạng\r\n" + " trong nội dung không chứa chuỗi: <...>";
@@ -2128,17 +2128,17 @@ namespace RallaVel.iQBNet.Common
                                         _txContentOneQuestion.ResetContents();
                                         _txContentOneQuestion.LoadFromMemory(myList, BufferTypeRtf, false);
 
-                                        strLogError = "";
+                                        strBlankChar = "";
                                         // Every blank <1> to <n> must appear in the stem, where n
                                         // is the number of answers. For example, three answers
                                         // need <1>, <2> and <3>.
-                                        for (int ggg = 1; ggg <= posRealAnswerChar.Length - 1; ggg++)
+                                        for (int k = 1; k <= posRealAnswerChar.Length - 1; k++)
                                         {
-                                            strLogError = "<" + ggg + ">";
-                                            int pos00 = _txContentOneQuestion.Find(strLogError, 0, FindFlags);
-                                            if (pos00 < 0)
+                                            strBlankChar = "<" + k + ">";
+                                            int posBlank = _txContentOneQuestion.Find(strBlankChar, 0, FindFlags);
+                                            if (posBlank < 0)
                                             {
-                                                LogErr = "Phương án câu hỏi thứ " + (i + 1) + " chưa có vị trí trống: <" + ggg + ">";
+                                                LogErr = "Phương án câu hỏi thứ " + (i + 1) + " chưa có vị trí trống: <" + k + ">";
                                                 Cls_ReadWriteTestFile._tblTestQuestion = new Cls_tblTempQuestion[0];
                                                 return false;
                                             }
@@ -2151,9 +2151,9 @@ namespace RallaVel.iQBNet.Common
                                         string strHolderChar = "";
                                         int iPos = 0;
 
-                                        for (int ggg = 0; ggg <= posRealAnswerChar.Length - 1; ggg++)
+                                        for (int k = 0; k <= posRealAnswerChar.Length - 1; k++)
                                         {
-                                            int iSO = ggg + 1;
+                                            int iSO = k + 1;
                                             strCDong = "<" + iSO + ">";
                                             iPos = strQuestionContent.IndexOf(strCDong);
                                             if (iPos == -1)
@@ -2177,18 +2177,18 @@ namespace RallaVel.iQBNet.Common
                                             }
                                             if (boolPPhan)
                                             {
-                                                posPPhan[ggg] = Convert.ToInt32(strQuestionContent.Substring(iPos + 1, 1));
+                                                posPPhan[k] = Convert.ToInt32(strQuestionContent.Substring(iPos + 1, 1));
                                             }
 
                                         }
                                         // Each of the first n-1 blanks, in order, must hold a
                                         // number from 1 to n-1.
-                                        for (int ggg = 0; ggg < posRealAnswerChar.Length - 1; ggg++)
+                                        for (int k = 0; k < posRealAnswerChar.Length - 1; k++)
                                         {
                                             bool Found = false;
                                             for (int y = 1; y <= posRealAnswerChar.Length - 1; y++)
                                             {
-                                                if (posPPhan[ggg] == y)
+                                                if (posPPhan[k] == y)
                                                 {
                                                     Found = true;
                                                     break;
@@ -2570,12 +2570,12 @@ namespace RallaVel.iQBNet.Common
                             }
 
                             // posRealAnswerChar holds each label's first occurrence, where the
-                            // left item starts. posRealAnswerChar1 holds the second occurrence,
-                            // where the paired value starts, when the label occurs more than
-                            // twice.
+                            // left item starts. posRealPairChar holds the second occurrence,
+                            // where the paired value starts, when the label occurs at least
+                            // twice (posAnswerChar ends with the end bound).
                             posRealAnswerChar = new int[9];
-                            int[] posRealAnswerChar1 = new int[9];
-                            int m1 = 0;
+                            int[] posRealPairChar = new int[9];
+                            int nPair = 0;
 
                             nNotChar = true;
                             strCorrectAnswer = "";
@@ -2597,15 +2597,15 @@ namespace RallaVel.iQBNet.Common
                                 posRealAnswerChar[j] = posAnswerChar[0];
                                 if (posAnswerChar.Length > 2)
                                 {
-                                    m1++;
-                                    Array.Resize(ref posRealAnswerChar1, m1);
-                                    posRealAnswerChar1[m1 - 1] = posAnswerChar[1];
+                                    nPair++;
+                                    Array.Resize(ref posRealPairChar, nPair);
+                                    posRealPairChar[nPair - 1] = posAnswerChar[1];
                                 }
                             }
 
                             // At least two pairs are required. Every item needs a pair, so the two
                             // arrays must be the same length.
-                            if (posRealAnswerChar1.Length < 2)
+                            if (posRealPairChar.Length < 2)
                             {
                                 LogErr = "Số câu cặp đôi chưa đủ trong câu hỏi thứ " + Convert.ToString(i + 1);
                                 Cls_ReadWriteTestFile._tblTestQuestion = new Cls_tblTempQuestion[0];
@@ -2613,7 +2613,7 @@ namespace RallaVel.iQBNet.Common
                             }
 
 
-                            if (posRealAnswerChar.Length != posRealAnswerChar1.Length)
+                            if (posRealAnswerChar.Length != posRealPairChar.Length)
                             {
                                 LogErr = "Số cặp đôi chưa đủ trong câu hỏi thứ " + Convert.ToString(i + 1);
                                 Cls_ReadWriteTestFile._tblTestQuestion = new Cls_tblTempQuestion[0];
@@ -2635,8 +2635,8 @@ namespace RallaVel.iQBNet.Common
                             {
                                 Array.Resize(ref posRealAnswerChar, posRealAnswerChar.Length + 1);
                                 posRealAnswerChar[posRealAnswerChar.Length - 1] = _txContentOneAnswer.CtlText.Length;
-                                Array.Resize(ref posRealAnswerChar1, posRealAnswerChar1.Length + 1);
-                                posRealAnswerChar1[posRealAnswerChar1.Length - 1] = _txContentOneAnswer.CtlText.Length;
+                                Array.Resize(ref posRealPairChar, posRealPairChar.Length + 1);
+                                posRealPairChar[posRealPairChar.Length - 1] = _txContentOneAnswer.CtlText.Length;
                             }
 
                             for (int j = 0; j < posRealAnswerChar.Length - 1; j++)
@@ -2657,7 +2657,7 @@ namespace RallaVel.iQBNet.Common
                                 // The left item runs from past its label up to the label's second
                                 // occurrence.
                                 _txContentOneAnswer.SelStart = posRealAnswerChar[j] + strContent.Trim().Length;
-                                _txContentOneAnswer.SelLength = (posRealAnswerChar1[j] - _txContentOneAnswer.SelStart);
+                                _txContentOneAnswer.SelLength = (posRealPairChar[j] - _txContentOneAnswer.SelStart);
                                 myList = "";
                                 switch (j)
                                 {
@@ -2753,7 +2753,7 @@ namespace RallaVel.iQBNet.Common
                                         // The pair value runs from past the second occurrence to
                                         // the next item's first label, or to the end bound for the
                                         // last one.
-                                        _txContentOneAnswer.SelStart = posRealAnswerChar1[j] + strContent.Trim().Length;
+                                        _txContentOneAnswer.SelStart = posRealPairChar[j] + strContent.Trim().Length;
                                         _txContentOneAnswer.SelLength = posRealAnswerChar[j + 1] - _txContentOneAnswer.SelStart;
 
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].Pvalue1 = _txContentOneAnswer.SaveToMemoryBuffer(myList, BufferTypeRtf, true).ToString();
@@ -2785,7 +2785,7 @@ namespace RallaVel.iQBNet.Common
                                         }
 
                                         myList = "";
-                                        _txContentOneAnswer.SelStart = posRealAnswerChar1[j] + strContent.Trim().Length;
+                                        _txContentOneAnswer.SelStart = posRealPairChar[j] + strContent.Trim().Length;
                                         _txContentOneAnswer.SelLength = posRealAnswerChar[j + 1] - _txContentOneAnswer.SelStart;
 
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].Pvalue2 = _txContentOneAnswer.SaveToMemoryBuffer(myList, BufferTypeRtf, true).ToString();
@@ -2812,7 +2812,7 @@ namespace RallaVel.iQBNet.Common
                                         }
 
                                         myList = "";
-                                        _txContentOneAnswer.SelStart = posRealAnswerChar1[j] + strContent.Trim().Length;
+                                        _txContentOneAnswer.SelStart = posRealPairChar[j] + strContent.Trim().Length;
                                         _txContentOneAnswer.SelLength = posRealAnswerChar[j + 1] - _txContentOneAnswer.SelStart;
 
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].Pvalue3 = _txContentOneAnswer.SaveToMemoryBuffer(myList, BufferTypeRtf, true).ToString();
@@ -2840,7 +2840,7 @@ namespace RallaVel.iQBNet.Common
                                         }
 
                                         myList = "";
-                                        _txContentOneAnswer.SelStart = posRealAnswerChar1[j] + strContent.Trim().Length;
+                                        _txContentOneAnswer.SelStart = posRealPairChar[j] + strContent.Trim().Length;
                                         _txContentOneAnswer.SelLength = posRealAnswerChar[j + 1] - _txContentOneAnswer.SelStart;
 
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].Pvalue4 = _txContentOneAnswer.SaveToMemoryBuffer(myList, BufferTypeRtf, true).ToString();
@@ -2868,7 +2868,7 @@ namespace RallaVel.iQBNet.Common
                                         }
 
                                         myList = "";
-                                        _txContentOneAnswer.SelStart = posRealAnswerChar1[j] + strContent.Trim().Length;
+                                        _txContentOneAnswer.SelStart = posRealPairChar[j] + strContent.Trim().Length;
                                         _txContentOneAnswer.SelLength = posRealAnswerChar[j + 1] - _txContentOneAnswer.SelStart;
 
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].Pvalue5 = _txContentOneAnswer.SaveToMemoryBuffer(myList, BufferTypeRtf, true).ToString();
@@ -2895,7 +2895,7 @@ namespace RallaVel.iQBNet.Common
                                         }
 
                                         myList = "";
-                                        _txContentOneAnswer.SelStart = posRealAnswerChar1[j] + strContent.Trim().Length;
+                                        _txContentOneAnswer.SelStart = posRealPairChar[j] + strContent.Trim().Length;
                                         _txContentOneAnswer.SelLength = posRealAnswerChar[j + 1] - _txContentOneAnswer.SelStart;
 
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].Pvalue6 = _txContentOneAnswer.SaveToMemoryBuffer(myList, BufferTypeRtf, true).ToString();
@@ -2922,7 +2922,7 @@ namespace RallaVel.iQBNet.Common
                                         }
 
                                         myList = "";
-                                        _txContentOneAnswer.SelStart = posRealAnswerChar1[j] + strContent.Trim().Length;
+                                        _txContentOneAnswer.SelStart = posRealPairChar[j] + strContent.Trim().Length;
                                         _txContentOneAnswer.SelLength = posRealAnswerChar[j + 1] - _txContentOneAnswer.SelStart;
 
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].Pvalue7 = _txContentOneAnswer.SaveToMemoryBuffer(myList, BufferTypeRtf, true).ToString();
@@ -2949,7 +2949,7 @@ namespace RallaVel.iQBNet.Common
                                         }
 
                                         myList = "";
-                                        _txContentOneAnswer.SelStart = posRealAnswerChar1[j] + strContent.Trim().Length;
+                                        _txContentOneAnswer.SelStart = posRealPairChar[j] + strContent.Trim().Length;
                                         _txContentOneAnswer.SelLength = posRealAnswerChar[j + 1] - _txContentOneAnswer.SelStart;
 
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].Pvalue8 = _txContentOneAnswer.SaveToMemoryBuffer(myList, BufferTypeRtf, true).ToString();
@@ -2976,7 +2976,7 @@ namespace RallaVel.iQBNet.Common
                                         }
 
                                         myList = "";
-                                        _txContentOneAnswer.SelStart = posRealAnswerChar1[j] + strContent.Trim().Length;
+                                        _txContentOneAnswer.SelStart = posRealPairChar[j] + strContent.Trim().Length;
                                         _txContentOneAnswer.SelLength = posRealAnswerChar[j + 1] - _txContentOneAnswer.SelStart;
 
                                         Cls_ReadWriteTestFile._tblTestQuestion[i].Pvalue9 = _txContentOneAnswer.SaveToMemoryBuffer(myList, BufferTypeRtf, true).ToString();
